@@ -1,0 +1,8 @@
+namespace BuzzInBuddy;
+
+using System.Windows;
+
+/// <summary>Interaction logic for App.xaml.</summary>
+public partial class App : Application
+{
+}
