@@ -36,10 +36,8 @@ public class RealXbox : IXbox
 
     public void UpdateState()
     {
-        // When disconnected the previous snapshot is kept, so IsPressed can keep reporting an old
-        // press.
-        if (IsConnected)
-            _state = _controller.GetState();
+        // When disconnected the snapshot is cleared, so IsPressed can't keep reporting an old press.
+        _state = IsConnected ? _controller.GetState() : default;
     }
 
     public void Vibrate()

@@ -37,7 +37,7 @@ public partial class MainWindow
         splash.ShowDialog();
 
         _saveFile = SaveStructure();
-        _contThread = new Thread(ControllerLoop);
+        _contThread = new Thread(ControllerLoop) { IsBackground = true };
         InitializeComponent();
     }
 
@@ -207,9 +207,9 @@ public partial class MainWindow
             foreach (var player in _players)
             {
                 player.UpdateState();
-                // When Locked, the state is still refreshed, which keeps the connection icons
-                // current.
-                if (_lockState == LockState.Locked || !player.IsPressed)
+                // Only Ready takes a buzz; otherwise the state is still refreshed, which keeps the
+                // connection icons current.
+                if (_lockState != LockState.Ready || !player.IsPressed)
                 {
                     continue;
                 }

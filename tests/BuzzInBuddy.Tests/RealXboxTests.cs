@@ -51,6 +51,19 @@ public class RealXboxTests
         Assert.True(xbox.IsPressed);
     }
 
+    [Fact]
+    public void AnUnpluggedPadReadsAsNotPressed()
+    {
+        var xbox = new RealXbox(3);
+        Controller.Attach(UserIndex.Three, new State { Gamepad = new Gamepad { Buttons = 1 } });
+        xbox.UpdateState();
+
+        Controller.Detach(UserIndex.Three);
+        xbox.UpdateState();
+
+        Assert.False(xbox.IsPressed);
+    }
+
     [Theory]
     [InlineData(1, UserIndex.One)]
     [InlineData(2, UserIndex.Two)]
