@@ -44,7 +44,7 @@ public class Controller
 
     public bool IsConnected => Attached.ContainsKey(_userIndex);
 
-    /// <summary>Throws when no pad is attached, as the device does.</summary>
+    /// <summary>Throws when no pad is attached.</summary>
     public State GetState() => Attached.TryGetValue(_userIndex, out var state)
         ? state
         : throw new InvalidOperationException("No controller attached at " + _userIndex + ".");
