@@ -197,8 +197,8 @@ public partial class MainWindow
     }
 
     /// <summary>
-    /// Polls every controller on a background thread; Flash must run on the UI thread, hence the
-    /// dispatcher call.
+    /// Polls every controller on a background thread; the switch to Flashing and Flash must run on
+    /// the UI thread, hence the dispatcher calls.
     /// </summary>
     private async void ControllerLoop()
     {
@@ -209,18 +209,34 @@ public partial class MainWindow
                 player.UpdateState();
                 // Only Ready takes a buzz; otherwise the state is still refreshed, which keeps the
                 // connection icons current.
-                if (_lockState != LockState.Ready || !player.IsPressed)
+                if (_lockState != LockState.Ready || !player.IsPressed || !Dispatcher.Invoke(StartFlashing))
                 {
                     continue;
                 }
 
-                _lockState = LockState.Flashing;
-                await Dispatcher.InvokeAsync(player.Flash);
+                // The outer await waits for the dispatcher to start Flash, the inner one for the flash.
+                await await Dispatcher.InvokeAsync(player.Flash);
                 player.Vibrate();
                 _lockState = LockState.Locked;
             }
         }
         while (_runController);
+    }
+
+    /// <summary>
+    /// Moves Ready to Flashing on the UI thread, where the key and mouse buzzes make the same move,
+    /// so no other buzz can come between the check and the switch.
+    /// </summary>
+    /// <returns>False when another buzz came first.</returns>
+    private static bool StartFlashing()
+    {
+        if (_lockState != LockState.Ready)
+        {
+            return false;
+        }
+
+        _lockState = LockState.Flashing;
+        return true;
     }
 
     private void OnMainMenuClicked(object sender, EventArgs e)
