@@ -42,7 +42,7 @@ public class RealXbox : IXbox
 
     public void Vibrate()
     {
-        if (_controller.IsConnected != true)
+        if (!_controller.IsConnected)
             return;
 
         // Blocks the calling thread for about 600 ms in total: three pulses of 100 ms on and 100

@@ -14,7 +14,7 @@ internal static class KeyManager
     /// A key counts as used only when a different owner holds it, so re-registering an owner's own
     /// key passes.
     /// </summary>
-    public static bool KeyUsed(Guid id, Key key) => UsedKeys.ContainsValue(key) && UsedKeys[key!] != id;
+    public static bool KeyUsed(Guid id, Key key) => UsedKeys.ContainsValue(key) && UsedKeys[key] != id;
 
     /// <summary>
     /// Throws when another owner holds the key; otherwise adds or replaces this owner's entry, so

@@ -9,7 +9,7 @@ namespace BuzzInBuddy
   /// </summary>
   internal class ReversibleDictionary<T1, T2> : Dictionary<T1, T2>
   {
-    public new void Add(KeyValuePair<T1, T2> item)
+    public void Add(KeyValuePair<T1, T2> item)
     {
       if (ContainsValue(item.Value)) throw new ArgumentException("Value already exists.");
       base.Add(item.Key, item.Value);
@@ -21,7 +21,7 @@ namespace BuzzInBuddy
       base.Add(key, value);
     }
 
-    public bool Remove(T2 value) => (Remove(this[value]));
+    public bool Remove(T2 value) => Remove(this[value]);
 
     public bool TryGetKey(T2 value, out T1 key)
     {
@@ -38,7 +38,7 @@ namespace BuzzInBuddy
     public T1 this[T2 val]
     {
       // Scans every entry. Null values never match, and no match yields the default key.
-      get => this.FirstOrDefault(x => x.Value != null && (x.Value.Equals(val))).Key;
+      get => this.FirstOrDefault(x => x.Value != null && x.Value.Equals(val)).Key;
       set => SetKey(val, value);
     }
 
