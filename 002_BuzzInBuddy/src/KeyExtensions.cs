@@ -1,6 +1,5 @@
 namespace BuzzInBuddy;
 
-using System;
 using System.Windows.Input;
 
 /// <summary>Extension methods for the Key enumeration.</summary>

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Page = System.Windows.Controls.Page;
 
 namespace BuzzInBuddy
 {
